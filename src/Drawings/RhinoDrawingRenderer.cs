@@ -1,12 +1,9 @@
 using STUDIO.Core.Display;
 using STUDIO.Core.Drawings;
-using STUDIO.Core.Drawings.Collectors;
 using STUDIO.Core.Drawings.Objects;
 using STUDIO.Core.Drawings.Render;
 using STUDIO.Core.Drawings.Style;
 using STUDIO.Core.Geometry;
-using STUDIO.Core.Swatches;
-using STUDIO.Core.Swatches.Colors;
 using STUDIO.RhinoCommon.Drawings.Writers;
 using STUDIO.RhinoCommon.Extensions;
 

@@ -157,7 +157,7 @@ public class Table : DrawingBase
     /// </summary>
     private List<GeometryBase> OrientToPlane(IEnumerable<GeometryBase> geometry, Plane to, Plane from)
     {
-        Transform orientTransform = Transform.ChangeBasis(to, from);
+        Transform orientTransform = Rhino.Geometry.Transform.ChangeBasis(to, from);
         List<GeometryBase> orientedGeos = new List<GeometryBase>();
 
         foreach (var geo in geometry)

@@ -23,7 +23,7 @@ namespace STUDIO.RhinoCommon.RhinoGeometryExtensions
         /// Each rectangle is moved onto the plane's origin so that all the intervals share one
         /// frame before the union. The rectangles' own orientations are assumed to match the plane.
         /// </summary>
-        public static Rectangle3d GetBoundingRectangle(Plane plane, IEnumerable<Rectangle3d> rectangles)
+        public static Rectangle3d GetBoundingRectangle(this Plane plane, IEnumerable<Rectangle3d> rectangles)
         {
             List<Rectangle3d> list = rectangles.ToList();
             for (int i = 0; i < list.Count(); i++)
