@@ -118,9 +118,6 @@ namespace Rhino.Geometry
                 PatternScale = scale,
             };
 
-        // The boundary: the outer loop, or else the inner loops.
-        public Curve[] Get3dCurves(bool outer) => (outer ? loops.Take(1) : loops.Skip(1)).Select(c => c.DuplicateCurve()).ToArray();
-
         public override bool Transform(XForm xform)
         {
             loops.ForEach(c => c.Transform(xform));

@@ -73,17 +73,13 @@ namespace Rhino.Display
     {
         readonly List<DetailViewObject> details = new List<DetailViewObject>();
 
-        internal RhinoPageView(string title, double width, double height)
+        internal RhinoPageView(string title)
             : base(title)
         {
             PageName = title;
-            PageWidth = width;
-            PageHeight = height;
         }
 
         public string PageName { get; set; }
-        public double PageWidth { get; set; }
-        public double PageHeight { get; set; }
 
         public DetailViewObject[] GetDetailViews() => details.ToArray();
 

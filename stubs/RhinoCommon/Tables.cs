@@ -116,7 +116,7 @@ namespace Rhino.DocObjects.Tables
 
         public RhinoPageView AddPageView(string title, double pageWidth, double pageHeight)
         {
-            var p = new RhinoPageView(title, pageWidth, pageHeight);
+            var p = new RhinoPageView(title);
             Items.Add(p);
             return p;
         }
