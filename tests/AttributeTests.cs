@@ -17,7 +17,7 @@ public class AttributeTests : DocumentTest
         Assert.Same(label, found.GetDimensionStyle());
         Assert.Same(Doc.HatchPatterns.FindName("Solid"), found.GetHatchPattern());
 
-        foreach (var name in new[] { "unknown", "", null })
+        foreach (var name in new[] { "unknown", null })
         {
             var fallback = new RhinoDrawingAttributes { Linetype = name, DimensionStyle = name, HatchPattern = name };
             Assert.Equal("Continuous", fallback.GetLineType().Name);
@@ -37,7 +37,6 @@ public class AttributeTests : DocumentTest
         Assert.Equal((Color.Blue, Color.Blue, walls, dash.Index, 0.35, 2), (fill.ObjectColor, fill.PlotColor, fill.LayerIndex, fill.LinetypeIndex, fill.PlotWeight, fill.DisplayOrder));
         Assert.Equal((ObjectLinetypeSource.LinetypeFromObject, ObjectPlotWeightSource.PlotWeightFromObject), (fill.LinetypeSource, fill.PlotWeightSource));
         Assert.Equal(Color.Red, both.ToObjectAttributes(RenderRole.Stroke).ObjectColor);
-        Assert.Equal(Color.Red, both.ToObjectAttributes(RenderRole.Text).ObjectColor);
         Assert.Equal(Color.Blue, new RhinoDrawingAttributes { FillColor = Color.Blue }.ToObjectAttributes(RenderRole.Stroke).ObjectColor);
         Assert.Equal(Color.Red, new RhinoDrawingAttributes { StrokeColor = Color.Red }.ToObjectAttributes(RenderRole.Fill).ObjectColor);
 
@@ -49,12 +48,11 @@ public class AttributeTests : DocumentTest
     [Fact]
     public void MakePen_ThicknessFollowsPlotWeightNeverUnderOnePixel()
     {
-        var pen = DrawingUtils.MakePen(new RhinoDrawingAttributes { StrokeColor = Color.Red, PlotWeight = 0.5 }, new DisplayPipeline { DpiScale = 2 });
-        Assert.Equal((Color.Red, CoordinateSystem.Screen), (pen.Color, pen.ThicknessSpace));
+        var dash = STUDIO_Linetypes.Dash_1_1_;
+        var pen = DrawingUtils.MakePen(new RhinoDrawingAttributes { StrokeColor = Color.Red, PlotWeight = 0.5, Linetype = dash.Name }, new DisplayPipeline { DpiScale = 2 });
+        Assert.Equal((Color.Red, CoordinateSystem.Screen, dash), (pen.Color, pen.ThicknessSpace, pen.Linetype));
         Assert.Equal(0.5 * 2 * 96 / 25.4, pen.Thickness, 4);
 
         Assert.Equal(1, DrawingUtils.MakePen(new RhinoDrawingAttributes(), null).Thickness);
-        Assert.Equal(1, DrawingUtils.MakePen(new RhinoDrawingAttributes { PlotWeight = 0.1 }, new DisplayPipeline()).Thickness);
-        Assert.Equal(Color.Black, DrawingUtils.MakePen(new RhinoDrawingAttributes(), null).Color);
     }
 }

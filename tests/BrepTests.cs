@@ -34,6 +34,28 @@ public class BrepTests : DocumentTest
     }
 
     [Fact]
+    public void TryToPsub_KeepsEveryDroppedLoopPointWithinTheTolerance()
+    {
+        // A shallow parabola, 0.025 deep over 100 units, closed by a straight top.
+        var bottom = Enumerable.Range(-50, 101).Select(x => new Point3d(x, 1e-5 * x * x, 0)).ToList();
+        var loop = new PolylineCurve(bottom.Concat([new Point3d(50, 10, 0), new Point3d(-50, 10, 0), bottom[0]]));
+
+        Assert.True(Brep.CreatePlanarBreps(loop, 0.001)[0].TryToPsub(out var psub, out var plane));
+
+        var ring = psub.Faces[0].OuterRing.GetCycleWithoutTails().Select(e => new Point3d(e.Origin.Location.X, e.Origin.Location.Y, 0)).ToList();
+        Assert.InRange(ring.Count, 6, 100);
+        double Off(Point3d p, Point3d a, Point3d b)
+        {
+            var d = b - a;
+            return (a + d * Math.Clamp(Vector3d.Multiply(p - a, d) / Vector3d.Multiply(d, d), 0, 1) - p).Length;
+        }
+        foreach (var p in bottom.Select(b => new Point3d(b.X - plane.Origin.X, b.Y - plane.Origin.Y, 0)))
+        {
+            Assert.InRange(ring.Select((a, i) => Off(p, a, ring[(i + 1) % ring.Count])).Min(), 0, 0.001 + 1e-9);
+        }
+    }
+
+    [Fact]
     public void TryToPsub_FalseForABrepOfSeveralSurfaces()
     {
         Assert.False(Block().TryToPsub(out var psub, out var plane));
@@ -56,6 +78,21 @@ public class BrepTests : DocumentTest
         var away = new LineCurve(new Point3d(-5, 9, 1), new Point3d(15, 9, 1));
         Assert.Empty(away.TrimWithBrep(Block(), true));
         Assert.Single(away.TrimWithBrep(Block(), false));
+
+        // Along the top face and then down into the box: the piece that leaves the face is inside.
+        var bent = new PolylineCurve([new Point3d(-5, 2, 3), new Point3d(5, 2, 3), new Point3d(5, 2, -1)]);
+        var down = Assert.Single(bent.TrimWithBrep(Block(), true));
+        Near(new Point3d(5, 2, 3), down.PointAtStart);
+        Near(new Point3d(5, 2, 0), down.PointAtEnd);
+        // Points inside whose ray along (0.5773, 0.3347, 0.7459) meets the top back edge.
+        for (double x = 0.5; x <= 5.5; x += 0.5)
+        {
+            for (double z = 0.25; z <= 2.75; z += 0.25)
+            {
+                var p = new Point3d(x, 4 - 0.3347 * (3 - z) / 0.7459, z);
+                Assert.Single(new LineCurve(p - new Vector3d(0.1, 0, 0), p + new Vector3d(0.1, 0, 0)).TrimWithBrep(Block(), true));
+            }
+        }
     }
 
     [Fact]

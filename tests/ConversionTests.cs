@@ -80,7 +80,12 @@ public class ConversionTests : DocumentTest
             Assert.Equal(units, units.ToRhinoUnits().ToStudioUnits());
         }
         Assert.Equal(22, Enum.GetValues<LengthUnits>().Select(u => u.ToRhinoUnits()).Distinct().Count());
-        Assert.Equal(Rhino.UnitSystem.Feet, LengthUnits.Foot.ToRhinoUnits());
+        // Pairs checked directly: a round trip alone passes when two entries are swapped both ways.
+        foreach (var (core, rhino) in new[] { (LengthUnits.Foot, Rhino.UnitSystem.Feet), (LengthUnits.Mil, Rhino.UnitSystem.Mils), (LengthUnits.Mile, Rhino.UnitSystem.Miles),
+            (LengthUnits.Decimeter, Rhino.UnitSystem.Decimeters), (LengthUnits.Dekameter, Rhino.UnitSystem.Dekameters), (LengthUnits.Microinch, Rhino.UnitSystem.Microinches) })
+        {
+            Assert.Equal((rhino, core), (core.ToRhinoUnits(), rhino.ToStudioUnits()));
+        }
         Assert.Throws<NotImplementedException>(() => Rhino.UnitSystem.None.ToStudioUnits());
         Assert.Throws<NotImplementedException>(() => ((LengthUnits)99).ToRhinoUnits());
     }

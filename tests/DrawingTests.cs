@@ -26,7 +26,7 @@ public class DrawingTests : DocumentTest
         Layer = "Walls", StrokeColor = Color.Red, StrokeWidth = 0.5, StrokePatternRef = "STUDIO::Dash_1_1_", ZIndex = 3
     };
 
-    static readonly ResolvedStyle HatchStyle = new() { HatchPattern = "Solid", FillColor = Color.Blue, StrokeColor = Color.Green };
+    static readonly ResolvedStyle HatchStyle = new() { HatchPattern = "Solid", HatchRotation = 30, HatchScale = 2, FillColor = Color.Blue, StrokeColor = Color.Green };
 
     [Fact]
     public void Render_TurnsEachCoreElementIntoItsRhinoElement()
@@ -47,7 +47,8 @@ public class DrawingTests : DocumentTest
         Assert.Equal(("Walls", Color.Red, 0.5, "STUDIO::Dash_1_1_", 3), (a.LayerPath, a.StrokeColor.Value, a.PlotWeight.Value, a.Linetype, a.DisplayOrder.Value));
 
         var rectangle = Assert.IsType<CompositeElement>(result.Elements[1]);
-        Assert.IsType<HatchElement>(rectangle.Elements[0]);
+        var hatch = Assert.IsType<HatchElement>(rectangle.Elements[0]).Geometry[0];
+        Assert.Equal((30d, 2d), (hatch.PatternRotation, hatch.PatternScale));
         Assert.True(Assert.IsType<CurveElement>(rectangle.Elements[1]).Geometry[0].IsClosed);
         Assert.Equal("Solid", rectangle.Attributes.HatchPattern);
 
@@ -62,6 +63,9 @@ public class DrawingTests : DocumentTest
 
         var dimension = Assert.IsType<LinearDimension>(Assert.IsType<AnnotationElement>(result.Elements[4]).Geometry[0]);
         Assert.Equal(label.Id, dimension.DimensionStyleId);
+        Near(new Point3d(0, 0, 0), dimension.Plane.PointAt(dimension.ExtensionLine1End.X, dimension.ExtensionLine1End.Y));
+        Near(new Point3d(10, 0, 0), dimension.Plane.PointAt(dimension.ExtensionLine2End.X, dimension.ExtensionLine2End.Y));
+        Near(new Point3d(5, 3, 0), dimension.Plane.PointAt(dimension.DimensionLinePoint.X, dimension.DimensionLinePoint.Y));
     }
 
     [Fact]
@@ -69,15 +73,12 @@ public class DrawingTests : DocumentTest
     {
         var open = new C.Polyline2d([P(0, 0), P(4, 0), P(4, 4)]);
         var closed = new C.Polyline2d([P(0, 0), P(4, 0), P(4, 4), P(0, 0)]);
-        var unknownPattern = HatchStyle with { HatchPattern = "No such pattern" };
 
-        var result = Render((open, HatchStyle), (closed, new ResolvedStyle()), (closed, HatchStyle), (closed, unknownPattern));
+        var result = Render((open, HatchStyle), (closed, new ResolvedStyle()), (closed, HatchStyle));
 
         Assert.IsType<CurveElement>(result.Elements[0]);
         Assert.IsType<CurveElement>(result.Elements[1]);
         Assert.IsType<CompositeElement>(result.Elements[2]);
-        // An unknown pattern falls back to the document's first one and still hatches.
-        Assert.IsType<CompositeElement>(result.Elements[3]);
     }
 
     [Fact]

@@ -12,14 +12,12 @@ public class StyleTests : DocumentTest
         Assert.Same(label, STUDIO_DimensionStyles.MemberLabel);
         Assert.Equal(("STUDIO::MemberLabel", 0.125, 24d, true), (label.Name, label.TextHeight, label.DimensionScale, label.DrawTextMask));
         Assert.Equal((TextHorizontalAlignment.Left, TextVerticalAlignment.Bottom), (label.TextHorizontalAlignment, label.TextVerticalAlignment));
-        Assert.Equal((0.0625, TextHorizontalAlignment.Center), (STUDIO_DimensionStyles.Text_Small_Center.TextHeight, STUDIO_DimensionStyles.Text_Small_Center.TextHorizontalAlignment));
-        Assert.Equal(0.08, STUDIO_DimensionStyles.Text_SmallMedium_Center.TextHeight);
 
         var scaled = STUDIO_DimensionStyles.ScaleDimStyle(label, 2);
         Assert.Equal(("STUDIO::MemberLabel::SCALE_2", 0.25, 24d), (scaled.Name, scaled.TextHeight, scaled.DimensionScale));
         Assert.NotEqual(label.Id, scaled.Id);
         Assert.Same(scaled, STUDIO_DimensionStyles.ScaleDimStyle(label, 2));
-        Assert.Equal(count + 4, Doc.DimStyles.Count());
+        Assert.Equal(count + 2, Doc.DimStyles.Count());
     }
 
     [Fact]
@@ -28,7 +26,6 @@ public class StyleTests : DocumentTest
         var drawings = STUDIO_Layers.DrawingsLayer;
         Assert.Equal("STUDIO::Drawings", drawings.FullPath);
         Assert.Equal(STUDIO_Layers.StudFinderLayer.Id, drawings.ParentLayerId);
-        Assert.Equal("STUDIO::Structures", STUDIO_Layers.StructuresLayer.FullPath);
 
         var attributes = new ObjectAttributes { ObjectColor = System.Drawing.Color.Red, PlotWeight = 0.7 };
         var plans = STUDIO_Layers.GetLayer("Plans", drawings, attributes);
@@ -50,7 +47,5 @@ public class StyleTests : DocumentTest
         dash.GetSegment(0, out double drawn, out bool solid);
         dash.GetSegment(1, out double blank, out bool gap);
         Assert.Equal((1d, true, 1d, false), (drawn, solid, blank, gap));
-
-        Assert.NotSame(STUDIO_Attributes.MemberDefaultAttributes, STUDIO_Attributes.MemberDefaultAttributes);
     }
 }

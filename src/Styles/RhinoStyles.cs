@@ -215,7 +215,7 @@ namespace STUDIO.RhinoCommon.Styles
             {
                 var name = "STUDIO::Dash_1_1_";
                 var idx = DocLinetypes.FindName(name);
-                if (idx == null)
+                if (idx.Index == -1)
                 {
 
                     idx = new Linetype();

@@ -47,8 +47,11 @@ namespace Rhino.Geometry
         internal double Dist(Point3d p) => Vector3d.Multiply(p - Pl.Origin, Pl.ZAxis);
 
         // On the face: inside (or on) the outer loop and not strictly inside a hole.
-        internal bool Contains(Point3d x, double tol) =>
-            L.All(l => (l.LoopType == BrepLoopType.Outer ? 1 : -1) * Geo.Side(Pl, l.P, x, tol) >= 0);
+        internal bool Contains(Point3d x, double tol) => Locate(x, tol) >= 0;
+
+        // 1 inside the face, 0 within tol of its boundary, -1 off it; judged in its plane.
+        internal int Locate(Point3d x, double tol) =>
+            L.Min(l => (l.LoopType == BrepLoopType.Outer ? 1 : -1) * Geo.Side(Pl, l.P, x, tol));
     }
 
     public class BrepLoop
@@ -160,28 +163,35 @@ namespace Rhino.Geometry
             }
         }
 
-        // Closed breps only (false for an open one); counts face crossings along a ray.
+        // Closed breps only (false for an open one); counts face crossings along a ray. A ray that
+        // passes within tolerance of an edge or corner, or runs in a face's plane, is put aside for the next.
         public bool IsPointInside(Point3d point, double tolerance, bool strictlyIn)
         {
             if (!Solid)
             {
                 return false;
             }
-            var dir = new Vector3d(0.5773, 0.3347, 0.7459);
-            int n = 0;
-            foreach (var f in F)
+            if (F.Any(f => Math.Abs(f.Dist(point)) <= tolerance && f.Contains(point, tolerance)))
             {
-                double d = f.Dist(point), k = Vector3d.Multiply(dir, f.Pl.ZAxis);
-                if (Math.Abs(d) <= tolerance && f.Contains(point, tolerance))
+                return !strictlyIn;
+            }
+            for (int r = 1; ; r++)
+            {
+                var dir = new Vector3d(Math.Sin(1.3 * r), Math.Cos(2.1 * r), 0.75);
+                int n = 0;
+                bool clean = true;
+                foreach (var f in F)
                 {
-                    return !strictlyIn;
+                    double d = f.Dist(point), k = Vector3d.Multiply(dir, f.Pl.ZAxis);
+                    int at = Math.Abs(k) < 1e-6 ? (Math.Abs(d) <= tolerance ? 0 : -1) : -d / k > 0 ? f.Locate(point + dir * (-d / k), tolerance) : -1;
+                    clean &= at != 0;
+                    n += at > 0 ? 1 : 0;
                 }
-                if (k != 0 && -d / k > 0 && f.Contains(point + dir * (-d / k), 0))
+                if (clean || r == 32)
                 {
-                    n++;
+                    return n % 2 == 1;
                 }
             }
-            return n % 2 == 1;
         }
 
         public override bool Transform(XForm xform)
@@ -202,7 +212,8 @@ namespace Rhino.Geometry
 
         internal override IEnumerable<Point3d> Extent() => F.SelectMany(f => f.L.SelectMany(l => l.P));
 
-        // Curve parameters (segment i over [i, i + 1]) where the polygon meets a face, sorted.
+        // Curve parameters (segment i over [i, i + 1]) where the polygon meets a face, sorted. A vertex
+        // on a face counts once: at the segment that reaches it, or at the one that leaves a run in the face's plane.
         internal List<double> Crossings(List<Point3d> pts, double tol)
         {
             var ts = new List<double>();
@@ -211,7 +222,7 @@ namespace Rhino.Geometry
                 foreach (var f in F)
                 {
                     double da = f.Dist(pts[i]), db = f.Dist(pts[i + 1]);
-                    if (da * db > 0 || da == db || (da == 0 && i > 0))
+                    if (da * db > 0 || da == db || (da == 0 && i > 0 && f.Dist(pts[i - 1]) != 0))
                     {
                         continue;
                     }

@@ -150,21 +150,25 @@ namespace Rhino.Geometry
             return res.ToArray();
         }
 
-        // Drops points lying on the straight run between their neighbours; null when nothing changes.
+        // Keeps a point only where the straight run from the last kept point to the next one would pass
+        // farther than distanceTolerance from a point between them; null when nothing changes.
         public Curve Simplify(CurveSimplifyOptions options, double distanceTolerance, double angleToleranceRadians)
         {
             if (C != null)
             {
                 return null;
             }
-            bool closed = IsClosed;
-            var q = new List<Point3d>(P);
-            for (int i = 1; i < q.Count - 1;)
+            bool Within(IEnumerable<Point3d> run, Point3d a, Point3d b) => run.All(p => Geo.OnSegment(p, a, b, distanceTolerance));
+            var keep = new List<int> { 0 };
+            for (int j = 1; j < P.Count; j++)
             {
-                if (Geo.OnSegment(q[i], q[i - 1], q[i + 1], distanceTolerance)) q.RemoveAt(i);
-                else i++;
+                if (j == P.Count - 1 || !Within(P.Skip(keep[^1] + 1).Take(j - keep[^1]), P[keep[^1]], P[j + 1]))
+                {
+                    keep.Add(j);
+                }
             }
-            if (closed && q.Count > 4 && Geo.OnSegment(q[0], q[^2], q[1], distanceTolerance))
+            var q = keep.Select(k => P[k]).ToList();
+            if (IsClosed && q.Count > 4 && Within(P.Skip(keep[^2]).Concat(P.Take(keep[1])), q[^2], q[1]))
             {
                 q.RemoveAt(0);
                 q[^1] = q[0];

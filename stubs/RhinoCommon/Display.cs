@@ -61,11 +61,6 @@ namespace Rhino.Display
         public string Name => MainViewport.Name;
         public RhinoViewport MainViewport { get; }
         public RhinoViewport ActiveViewport => MainViewport;
-
-        // Nothing is drawn here.
-        public void Redraw()
-        {
-        }
     }
 
     // A layout page; its main (and active) viewport is the page itself.

@@ -134,7 +134,6 @@ namespace Rhino.Geometry
             new Point3d(double.PositiveInfinity, double.PositiveInfinity, double.PositiveInfinity),
             new Point3d(double.NegativeInfinity, double.NegativeInfinity, double.NegativeInfinity));
 
-        public bool IsValid => Min.X <= Max.X && Min.Y <= Max.Y && Min.Z <= Max.Z;
         public Point3d Center => new Point3d((Min.X + Max.X) / 2, (Min.Y + Max.Y) / 2, (Min.Z + Max.Z) / 2);
 
         public void Union(BoundingBox other)
@@ -209,8 +208,6 @@ namespace Rhino.Geometry
     public struct Transform
     {
         public double M00, M01, M02, M03, M10, M11, M12, M13, M20, M21, M22, M23, M30, M31, M32, M33;
-
-        public static Transform Identity => Affine(p => p);
 
         public static Transform operator *(Transform a, Transform b)
         {
@@ -404,8 +401,6 @@ namespace Rhino.Geometry
             : base(collection)
         {
         }
-
-        public bool IsClosed => Geo.Closed(this);
 
         public Line[] GetSegments() => Enumerable.Range(0, Count - 1).Select(i => new Line(this[i], this[i + 1])).ToArray();
 

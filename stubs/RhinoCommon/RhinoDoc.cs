@@ -52,21 +52,14 @@ namespace Rhino
         public UnitSystem ModelUnitSystem { get; set; } = UnitSystem.Millimeters;
         public UnitSystem PageUnitSystem { get; set; } = UnitSystem.Millimeters;
 
-        public double ModelAngleToleranceRadians
-        {
-            get => ModelAngleToleranceDegrees * Math.PI / 180;
-            set => ModelAngleToleranceDegrees = value * 180 / Math.PI;
-        }
+        public double ModelAngleToleranceRadians => ModelAngleToleranceDegrees * Math.PI / 180;
 
-        // The template is not read: a new document holds layer "Default", linetype "Continuous",
-        // dimension style "Default", hatch pattern "Solid" and the model view "Perspective".
+        // The template is not read: a new document holds layer "Default", dimension style "Default",
+        // hatch pattern "Solid" and the model view "Perspective"; its linetype table starts empty.
         public static RhinoDoc CreateHeadless(string file3dmTemplatePath)
         {
             var doc = new RhinoDoc();
             doc.Layers.Add(new Layer { Name = "Default" });
-            var continuous = new Linetype { Name = doc.Linetypes.ContinuousLinetypeName };
-            continuous.Default();
-            doc.Linetypes.Add(continuous);
             doc.DimStyles.Add(new DimensionStyle { Name = "Default" }, false);
             doc.HatchPatterns.Add(new HatchPattern { Name = "Solid" });
             return doc;

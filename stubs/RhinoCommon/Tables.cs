@@ -54,7 +54,7 @@ namespace Rhino.DocObjects.Tables
 
     public class LinetypeTable : DocTable<Linetype>
     {
-        public string ContinuousLinetypeName => "Continuous";
+        public string ContinuousLinetypeName => continuous.Name;
         public double LinetypeScale { get; set; } = 1;
 
         public int Add(Linetype linetype)
@@ -64,9 +64,15 @@ namespace Rhino.DocObjects.Tables
             return linetype.Index;
         }
 
-        public Linetype FindName(string name) => Items.FirstOrDefault(l => Same(l.Name, name));
+        // The document's continuous linetype: not a table entry, so its index is -1.
+        readonly Linetype continuous = new Linetype { Name = "Continuous" };
 
-        public int Find(string name) => FindName(name)?.Index ?? -1;
+        internal LinetypeTable() => continuous.Default();
+
+        // A name not in the table gives the continuous linetype.
+        public Linetype FindName(string name) => Items.FirstOrDefault(l => Same(l.Name, name)) ?? continuous;
+
+        public int Find(string name) => Items.FirstOrDefault(l => Same(l.Name, name))?.Index ?? -1;
     }
 
     public class DimStyleTable : DocTable<DimensionStyle>

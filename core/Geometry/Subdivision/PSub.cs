@@ -16,9 +16,6 @@ public sealed class HalfEdge2d
     public HalfEdge2d Next { get; internal set; } = null!;
     public HalfEdge2d Twin { get; internal set; } = null!;
 
-    /// <summary>The face on this half-edge's left; null for the unbounded outside and holes.</summary>
-    public Face2d? Face { get; internal set; }
-
     internal HalfEdge2d(Vertex2d origin)
     {
         Origin = origin;
@@ -52,8 +49,6 @@ public sealed class Face2d
 /// <summary>A planar subdivision held as a half-edge structure; Faces lists the bounded faces.</summary>
 public sealed class PSub
 {
-    public List<Vertex2d> Vertices { get; } = [];
-    public List<HalfEdge2d> HalfEdges { get; } = [];
     public List<Face2d> Faces { get; } = [];
 
     /// <summary>One face bounded by outer, with each inner polygon as a hole.</summary>
@@ -62,19 +57,19 @@ public sealed class PSub
         var sub = new PSub();
         var face = new Face2d();
         sub.Faces.Add(face);
-        face.OuterRing = sub.AddRing(outer, face, true);
+        face.OuterRing = AddRing(outer, true);
         foreach (Polygon inner in inners)
         {
-            face.InnerRings.Add(sub.AddRing(inner, face, false));
+            face.InnerRings.Add(AddRing(inner, false));
         }
         return sub;
     }
 
     /// <summary>
-    /// Adds the polygon's vertices and its two rings of half-edges, and returns a half-edge of the
+    /// Builds the polygon's vertices and its two rings of half-edges, and returns a half-edge of the
     /// ring on the face's side: counter-clockwise for the outer boundary, clockwise for a hole.
     /// </summary>
-    private HalfEdge2d AddRing(Polygon polygon, Face2d face, bool isOuter)
+    private static HalfEdge2d AddRing(Polygon polygon, bool isOuter)
     {
         List<Point2d> pts = polygon.Points.ToList();
         double area = 0;
@@ -104,14 +99,6 @@ public sealed class PSub
             cw[i].Next = cw[(i + n - 1) % n];
         }
 
-        HalfEdge2d[] inside = isOuter ? ccw : cw;
-        foreach (HalfEdge2d e in inside)
-        {
-            e.Face = face;
-        }
-        Vertices.AddRange(verts);
-        HalfEdges.AddRange(ccw);
-        HalfEdges.AddRange(cw);
-        return inside[0];
+        return isOuter ? ccw[0] : cw[0];
     }
 }
