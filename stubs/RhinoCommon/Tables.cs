@@ -54,6 +54,11 @@ namespace Rhino.DocObjects.Tables
 
     public class LinetypeTable : DocTable<Linetype>
     {
+        // The document's continuous linetype: not a table entry, so its index is -1.
+        readonly Linetype continuous = new Linetype { Name = "Continuous" };
+
+        internal LinetypeTable() => continuous.Default();
+
         public string ContinuousLinetypeName => continuous.Name;
         public double LinetypeScale { get; set; } = 1;
 
@@ -63,11 +68,6 @@ namespace Rhino.DocObjects.Tables
             Items.Add(linetype);
             return linetype.Index;
         }
-
-        // The document's continuous linetype: not a table entry, so its index is -1.
-        readonly Linetype continuous = new Linetype { Name = "Continuous" };
-
-        internal LinetypeTable() => continuous.Default();
 
         // A name not in the table gives the continuous linetype.
         public Linetype FindName(string name) => Items.FirstOrDefault(l => Same(l.Name, name)) ?? continuous;
