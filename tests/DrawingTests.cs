@@ -48,7 +48,7 @@ public class DrawingTests : DocumentTest
 
         var rectangle = Assert.IsType<CompositeElement>(result.Elements[1]);
         var hatch = Assert.IsType<HatchElement>(rectangle.Elements[0]).Geometry[0];
-        Assert.Equal((30d, 2d), (hatch.PatternRotation, hatch.PatternScale));
+        Assert.Equal((Math.PI / 6, 2d), (hatch.PatternRotation, hatch.PatternScale));
         Assert.True(Assert.IsType<CurveElement>(rectangle.Elements[1]).Geometry[0].IsClosed);
         Assert.Equal("Solid", rectangle.Attributes.HatchPattern);
 

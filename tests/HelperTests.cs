@@ -16,14 +16,14 @@ public class HelperTests : DocumentTest
         Assert.Equal((-5d, 5d), (centred.X.T0, centred.X.T1));
         Near(Block.Center, centred.Center);
 
-        Near(new Point3d(5, 2, 2), centred.GetTopPlane(true).Origin);
-        Near(new Point3d(5, 2, 0), centred.GetBottomPlane(true).Origin);
-        Near(new Point3d(5, 0, 1), centred.GetFrontPlane(true).Origin);
-        Near(new Point3d(5, 4, 1), centred.GetBackPlane(true).Origin);
-        Near(new Point3d(10, 2, 1), centred.GetRightPlane(true).Origin);
-        Near(new Point3d(0, 2, 1), centred.GetLeftPlane(true).Origin);
+        Near(new Point3d(5, 2, 2), Block.GetTopPlane(true).Origin);
+        Near(new Point3d(5, 2, 0), Block.GetBottomPlane(true).Origin);
+        Near(new Point3d(5, 0, 1), Block.GetFrontPlane(true).Origin);
+        Near(new Point3d(5, 4, 1), Block.GetBackPlane(true).Origin);
+        Near(new Point3d(10, 2, 1), Block.GetRightPlane(true).Origin);
+        Near(new Point3d(0, 2, 1), Block.GetLeftPlane(true).Origin);
         Near(0, (centred.GetFrontPlane().ZAxis - new Vector3d(0, -1, 0)).Length);
-        Assert.All(centred.GetAllPlanes(true), p => Near(centred.Plane.Origin, p.Origin));
+        Assert.Equal(6, Block.GetAllPlanes(true).Select(p => p.Origin).Distinct().Count());
 
         var (left, right) = Block.GetRelativeLeftAndRightPlanes(Plane.WorldXY);
         Near(0, Math.Abs(left.ZAxis.X) - 1);
@@ -43,6 +43,8 @@ public class HelperTests : DocumentTest
         var curves = new GeometryBase[] { Rect(0, 1, 0, 1).ToNurbsCurve(), Rect(3, 5, -2, 0).ToNurbsCurve() };
         var one = RectangleExtensions.GetBoundingRectangle(Plane.WorldXY, curves[1]);
         Assert.Equal((2d, 2d), (one.Width, one.Height));
+        var turned = new Plane(new Point3d(1, 1, 0), new Vector3d(0, 1, 0), new Vector3d(-1, 0, 0));
+        Near(new Point3d(4, -1, 0), RectangleExtensions.GetBoundingRectangle(turned, curves[1]).Center);
         var all = RectangleExtensions.GetBoundingRectangle(Plane.WorldXY, curves);
         Assert.Equal((5d, 3d), (all.Width, all.Height));
         var joined = RectangleExtensions.GetBoundingRectangle(Plane.WorldXY, [Rect(0, 1, 0, 1), Rect(3, 5, -2, 0)]);

@@ -107,15 +107,21 @@ public class TableAndGridTests : DocumentTest
     [Fact]
     public void Grid_FittedColumnsCentredTopToBottom()
     {
-        var grid = new Grid([[Rect(2, 1), Rect(4, 1)], [Rect(2, 3)]])
+        Grid Make(GridVerticalAlignment alignment)
         {
-            Padding = 1,
-            StandardizeColumns = false,
-            StandardizeRows = false,
-            HorizontalAlignment = GridHorizontalAlignment.Center,
-            TopToBottom = true
-        };
-        grid.Compute();
+            var made = new Grid([[Rect(2, 1), Rect(4, 1)], [Rect(2, 3)]])
+            {
+                Padding = 1,
+                StandardizeColumns = false,
+                StandardizeRows = false,
+                HorizontalAlignment = GridHorizontalAlignment.Center,
+                VerticalAlignment = alignment,
+                TopToBottom = true
+            };
+            made.Compute();
+            return made;
+        }
+        var grid = Make(GridVerticalAlignment.Bottom);
 
         // Columns 2 + 1 and 4 + 1 wide centred on the origin; rows 1 + 1 and 3 + 1 tall, the first on top.
         var planes = grid.GetGridPlanes();
@@ -123,5 +129,10 @@ public class TableAndGridTests : DocumentTest
         Near(new Point3d(1.5, 5, 0), planes[0][1].Origin);
         Near(new Point3d(-2.5, 2, 0), planes[1][0].Origin);
         Assert.Equal((5, 2), (grid.GridRectangles[0][1].Width, grid.GridRectangles[0][1].Height));
+
+        // Aligned at the top, the same rows hang below the grid plane.
+        var top = Make(GridVerticalAlignment.Top).GetGridPlanes();
+        Near(new Point3d(-2.5, -1, 0), top[0][0].Origin);
+        Near(new Point3d(-2.5, -4, 0), top[1][0].Origin);
     }
 }

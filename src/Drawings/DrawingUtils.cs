@@ -54,7 +54,7 @@ namespace STUDIO.RhinoCommon.Drawings
             // Without a linetype the pen is a plain solid pen in the stroke colour.
             var pen = _linetype == null ?
                 new DisplayPen { Color = _newColor } :
-                DisplayPen.FromLinetype(_linetype, _newColor, 1);
+                DisplayPen.FromLinetype(_linetype, _newColor, scale);
 
             // Plot weight in mm becomes screen pixels: 0.5 mm at 96 dpi scale 1 gives 0.5*96/25.4
             // ≈ 1.89 px. Thickness is never below 1 px, so a missing weight still draws.

@@ -164,6 +164,13 @@ namespace STUDIO.RhinoCommon.Drawings
                 //Parse Vertical Shift
                 double yShift = Enumerable.Range(0, i).Select(a => GetRowHeight(a) + ColumnPadding).Sum() + (rowHeight + ColumnPadding) / 2;
 
+                // Mirrors the row offset within the grid height so the first row ends up at the
+                // far end.
+                if (TopToBottom)
+                {
+                    yShift = gridHeight - yShift;
+                }
+
                 switch (VerticalAlignment)
                 {
                     case GridVerticalAlignment.Top:
@@ -175,12 +182,6 @@ namespace STUDIO.RhinoCommon.Drawings
                     default:
                     case GridVerticalAlignment.Bottom:
                         break;
-                }
-                // Mirrors the row offset within the grid height so the first row ends up at the
-                // far end.
-                if (TopToBottom)
-                {
-                    yShift = gridHeight - yShift;
                 }
 
                 // Goes through the widest row's column count, so short rows still get cells for

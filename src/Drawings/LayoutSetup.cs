@@ -90,10 +90,12 @@ namespace STUDIO.RhinoCommon.Drawings
             }
 
             // Set top level user strings
+            var previousStrings = new Dictionary<string, string>();
             foreach (var pair in _userAttributes)
             {
-                // The user strings exist only while the page is captured; they are removed
-                // afterwards so the layout is left as it was.
+                // The user strings exist only while the page is captured; afterwards each is
+                // removed, or set back to the value it had, so the layout is left as it was.
+                previousStrings[pair.Key] = _layout.MainViewport.GetUserString(pair.Key);
                 _layout.MainViewport.SetUserString(pair.Key, pair.Value);
             }
 
@@ -110,9 +112,12 @@ namespace STUDIO.RhinoCommon.Drawings
             pdf.AddPage(CRT);
 
             // Clean up the user strings
-            foreach (var pair in _userAttributes)
+            foreach (var pair in previousStrings)
             {
-                _layout.MainViewport.DeleteUserString(pair.Key);
+                if (pair.Value == null)
+                    _layout.MainViewport.DeleteUserString(pair.Key);
+                else
+                    _layout.MainViewport.SetUserString(pair.Key, pair.Value);
             }
 
             // The previously active view is restored. If AddPage throws, this line and the cleanup

@@ -17,17 +17,20 @@ public class RhinoDrawingRenderer
     #region Static Methods and Properties
 
     private static Renderer<RhinoDrawing, RhinoDrawingAttributes> _renderer;
+    private static ViewSettings _viewSettings;
     
     /// <summary>
-    /// The renderer is built once from the first drawing passed in. Later drawings reuse that
-    /// drawing's view settings.
+    /// The renderer is built from the first drawing passed in, and built again for a drawing with
+    /// other view settings.
     /// </summary>
     private static void EnsureRenderer(Drawing drawing)
     {
-        if (_renderer != null)
+        if (_renderer != null && _viewSettings == drawing.ViewSettings)
         {
             return;
         }
+
+        _viewSettings = drawing.ViewSettings;
 
         DefaultStyleResolver defaultStyleResolver = new DefaultStyleResolver();
         RenderContext<RhinoDrawing> rhinoRenderContext = new RenderContext<RhinoDrawing>(drawing.ViewSettings, null, new RhinoCapabilities(), new RhinoUnits());

@@ -67,7 +67,7 @@ namespace STUDIO.RhinoCommon.RhinoGeometryExtensions
             if (originAtBoxCenter)
             {
                 double localZ = box.Z.T1;
-                plane.Origin = box.Plane.PointAt(0, 0, localZ);
+                plane.Origin = box.Plane.PointAt(box.X.Mid, box.Y.Mid, localZ);
             }
 
             return plane;
@@ -79,7 +79,7 @@ namespace STUDIO.RhinoCommon.RhinoGeometryExtensions
             if (originAtBoxCenter)
             {
                 double localZ = box.Z.T0;
-                plane.Origin = box.Plane.PointAt(0, 0, localZ);
+                plane.Origin = box.Plane.PointAt(box.X.Mid, box.Y.Mid, localZ);
             }
 
             return plane;
@@ -95,7 +95,7 @@ namespace STUDIO.RhinoCommon.RhinoGeometryExtensions
             if (originAtBoxCenter)
             {
                 double localY = box.Y.T0;
-                plane.Origin = box.Plane.PointAt(0, localY, 0);
+                plane.Origin = box.Plane.PointAt(box.X.Mid, localY, box.Z.Mid);
             }
 
             return plane;
@@ -107,7 +107,7 @@ namespace STUDIO.RhinoCommon.RhinoGeometryExtensions
             if (originAtBoxCenter)
             {
                 double localY = box.Y.T1;
-                plane.Origin = box.Plane.PointAt(0, localY, 0);
+                plane.Origin = box.Plane.PointAt(box.X.Mid, localY, box.Z.Mid);
             }
 
             return plane;
@@ -123,7 +123,7 @@ namespace STUDIO.RhinoCommon.RhinoGeometryExtensions
             if (originAtBoxCenter)
             {
                 double localX = box.X.T1;
-                plane.Origin = box.Plane.PointAt(localX, 0, 0);
+                plane.Origin = box.Plane.PointAt(localX, box.Y.Mid, box.Z.Mid);
             }
 
             return plane;
@@ -135,25 +135,22 @@ namespace STUDIO.RhinoCommon.RhinoGeometryExtensions
             if (originAtBoxCenter)
             {
                 double localX = box.X.T0;
-                plane.Origin = box.Plane.PointAt(localX, 0, 0);
+                plane.Origin = box.Plane.PointAt(localX, box.Y.Mid, box.Z.Mid);
             }
 
             return plane;
         }
 
-        /// <summary>
-        /// The flag is not passed on, so every plane keeps the box plane's origin.
-        /// </summary>
         public static List<Plane> GetAllPlanes(this Box box, bool originAtBoxCenter = false)
         {
             return new List<Plane>
             {
-                box.GetTopPlane(),
-                box.GetBottomPlane(),
-                box.GetLeftPlane(),
-                box.GetRightPlane(),
-                box.GetFrontPlane(),
-                box.GetBackPlane(),
+                box.GetTopPlane(originAtBoxCenter),
+                box.GetBottomPlane(originAtBoxCenter),
+                box.GetLeftPlane(originAtBoxCenter),
+                box.GetRightPlane(originAtBoxCenter),
+                box.GetFrontPlane(originAtBoxCenter),
+                box.GetBackPlane(originAtBoxCenter),
             };
         }
 

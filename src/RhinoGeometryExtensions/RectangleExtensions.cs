@@ -9,7 +9,7 @@ namespace STUDIO.RhinoCommon.RhinoGeometryExtensions
         public static Rectangle3d GetBoundingRectangle(Plane plane, GeometryBase geometry)
         {
             Box bestfitBox =
-                new Box(geometry.GetBoundingBox(plane));
+                new Box(plane, geometry.GetBoundingBox(plane));
             return new Rectangle3d(bestfitBox.Plane, bestfitBox.X, bestfitBox.Y);
         }
 

@@ -32,10 +32,10 @@ public abstract class RhinoCurveWriterBase<T> : RhinoElementWriter<T>
         var angleDegrees = attributes.HatchRotation ?? 0;
         var scale = attributes.HatchScale ?? 1.0;
 
-        // The angle is passed as given. A null hatch is returned for boundaries that cannot be
-        // hatched.
+        // Hatch.Create takes the angle in radians. A null hatch is returned for boundaries that
+        // cannot be hatched.
         Hatch? hatch =
-            Hatch.Create(Plane.WorldXY, curve, [], pattern.Index, angleDegrees, scale);
+            Hatch.Create(Plane.WorldXY, curve, [], pattern.Index, angleDegrees * Math.PI / 180, scale);
         if (hatch == null)
         {
             return new CurveElement([curve], attributes);
