@@ -48,10 +48,10 @@ namespace STUDIO.RhinoCommon.Extensions
     public static STUDIO.Core.Geometry.Curve ToStudioCurve(this Rhino.Geometry.Curve c)
     {
       if (c.IsLinear())
-        return (STUDIO.Core.Geometry.Curve)new STUDIO.Core.Geometry.Line(c.PointAtStart.ToStudioPoint3d(), c.PointAtEnd.ToStudioPoint3d());
+        return new STUDIO.Core.Geometry.Line(c.PointAtStart.ToStudioPoint3d(), c.PointAtEnd.ToStudioPoint3d());
       Rhino.Geometry.Polyline polyline;
       if (c.IsPolyline() && c.TryGetPolyline(out polyline))
-        return (STUDIO.Core.Geometry.Curve)new STUDIO.Core.Geometry.Polyline(polyline.ToList<Rhino.Geometry.Point3d>().Select<Rhino.Geometry.Point3d,STUDIO.Core.Geometry.Point3d>((Func<Rhino.Geometry.Point3d, STUDIO.Core.Geometry.Point3d>)(p => p.ToStudioPoint3d())));
+        return new STUDIO.Core.Geometry.Polyline(polyline.Select(p => p.ToStudioPoint3d()));
       throw new NotImplementedException();
     }
 
@@ -61,12 +61,12 @@ namespace STUDIO.RhinoCommon.Extensions
     /// </summary>
     public static Rhino.Geometry.Curve ToRhinoCurve(this STUDIO.Core.Geometry.ICurve curve)
     {
-      STUDIO.Core.Geometry.Line iline = curve as STUDIO.Core.Geometry.Line;
-      if (iline != null)
-        return iline.ToRhinoLineCurve();
-      STUDIO.Core.Geometry.Polyline polyline1 = curve as STUDIO.Core.Geometry.Polyline;
-      if (polyline1 != null)
-        return polyline1.ToRhinoPolyline().ToPolylineCurve();
+      STUDIO.Core.Geometry.Line line = curve as STUDIO.Core.Geometry.Line;
+      if (line != null)
+        return line.ToRhinoLineCurve();
+      STUDIO.Core.Geometry.Polyline polyline = curve as STUDIO.Core.Geometry.Polyline;
+      if (polyline != null)
+        return polyline.ToRhinoPolyline().ToPolylineCurve();
       STUDIO.Core.Geometry.Rectangle rectangle = curve as STUDIO.Core.Geometry.Rectangle;
       // The rectangle goes out as a polyline, so it reaches Rhino as a PolylineCurve and not as a
       // rectangle type.
@@ -75,9 +75,9 @@ namespace STUDIO.RhinoCommon.Extensions
       STUDIO.Core.Geometry.Circle circle = curve as STUDIO.Core.Geometry.Circle;
       // The circle is rebuilt from its plane and radius, so its orientation and start point come
       // from the plane's axes.
-      return (Rhino.Geometry.Curve)(circle != null ? 
-                                                   new Rhino.Geometry.ArcCurve(new Rhino.Geometry.Circle(circle.Plane.ToRhinoPlane(), circle.Radius)) : 
-                                                   throw new NotImplementedException("Conversion for this type of curve is not implemented."));
+      return circle != null ?
+                                                   new Rhino.Geometry.ArcCurve(new Rhino.Geometry.Circle(circle.Plane.ToRhinoPlane(), circle.Radius)) :
+                                                   throw new NotImplementedException("Conversion for this type of curve is not implemented.");
     }
 
     public static STUDIO.Core.Geometry.Line ToStudioLine(this Rhino.Geometry.Curve c)
@@ -92,12 +92,12 @@ namespace STUDIO.RhinoCommon.Extensions
 
     public static Rhino.Geometry.Line ToRhinoLine(this STUDIO.Core.Geometry.Line l)
     {
-      return new Rhino.Geometry.Line(((STUDIO.Core.Geometry.Curve) l).Start.ToRhinoPoint3d(), ((STUDIO.Core.Geometry.Curve) l).End.ToRhinoPoint3d());
+      return new Rhino.Geometry.Line(l.Start.ToRhinoPoint3d(), l.End.ToRhinoPoint3d());
     }
 
     public static Rhino.Geometry.Curve ToRhinoLineCurve(this STUDIO.Core.Geometry.Line l)
     {
-      return (Rhino.Geometry.Curve) new Rhino.Geometry.LineCurve(((STUDIO.Core.Geometry.Curve)l).Start.ToRhinoPoint3d(), ((STUDIO.Core.Geometry.Curve)l).End.ToRhinoPoint3d());
+      return new Rhino.Geometry.LineCurve(l.Start.ToRhinoPoint3d(), l.End.ToRhinoPoint3d());
     }
 
     public static Rhino.Geometry.Plane ToRhinoPlane(this STUDIO.Core.Geometry.Plane p)
@@ -118,12 +118,12 @@ namespace STUDIO.RhinoCommon.Extensions
 
     public static STUDIO.Core.Geometry.Polyline ToStudioPolyline(this Rhino.Geometry.Polyline pl)
     {
-      return new STUDIO.Core.Geometry.Polyline(pl.Select<Rhino.Geometry.Point3d,STUDIO.Core.Geometry.Point3d>((Func<Rhino.Geometry.Point3d, STUDIO.Core.Geometry.Point3d>)(p => p.ToStudioPoint3d())));
+      return new STUDIO.Core.Geometry.Polyline(pl.Select(p => p.ToStudioPoint3d()));
     }
 
     public static Rhino.Geometry.Polyline ToRhinoPolyline(this STUDIO.Core.Geometry.Polyline pl)
     {
-      return new Rhino.Geometry.Polyline(pl.Points.Select<STUDIO.Core.Geometry.Point3d,Rhino.Geometry.Point3d>((Func<STUDIO.Core.Geometry.Point3d, Rhino.Geometry.Point3d>)(p => p.ToRhinoPoint3d())));
+      return new Rhino.Geometry.Polyline(pl.Points.Select(p => p.ToRhinoPoint3d()));
     }
 
     /// <summary>
@@ -132,7 +132,7 @@ namespace STUDIO.RhinoCommon.Extensions
     /// </summary>
     public static STUDIO.Core.Geometry.Polyline ToStudioPolyline(this Rhino.Geometry.PolylineCurve pl)
     {
-      System.Collections.Generic.List<STUDIO.Core.Geometry.Point3d> studioPts = new System.Collections.Generic.List<STUDIO.Core.Geometry.Point3d>();
+      List<STUDIO.Core.Geometry.Point3d> studioPts = new List<STUDIO.Core.Geometry.Point3d>();
       for (int index = 0; index < pl.PointCount; ++index)
         studioPts.Add(pl.Point(index).ToStudioPoint3d());
       return new STUDIO.Core.Geometry.Polyline(studioPts);
@@ -179,9 +179,9 @@ namespace STUDIO.RhinoCommon.Extensions
 
     public static Rhino.Geometry.Point2d ToRhinoPoint2d(this STUDIO.Core.Geometry.Point2d point) => new Rhino.Geometry.Point2d(point.X, point.Y);
 
-    public static STUDIO.Core.Geometry.Vector2d ToStudioVector2d(this Rhino.Geometry.Vector2d point) => new STUDIO.Core.Geometry.Vector2d(point.X, point.Y);
+    public static STUDIO.Core.Geometry.Vector2d ToStudioVector2d(this Rhino.Geometry.Vector2d vector) => new STUDIO.Core.Geometry.Vector2d(vector.X, vector.Y);
 
-    public static Rhino.Geometry.Vector2d ToRhinoVector2d(this STUDIO.Core.Geometry.Vector2d point) => new Rhino.Geometry.Vector2d(point.X, point.Y);
+    public static Rhino.Geometry.Vector2d ToRhinoVector2d(this STUDIO.Core.Geometry.Vector2d vector) => new Rhino.Geometry.Vector2d(vector.X, vector.Y);
 
     #endregion
 
@@ -212,14 +212,14 @@ namespace STUDIO.RhinoCommon.Extensions
       this IEnumerable<HalfEdge2d> ring,
       Rhino.Geometry.Plane referencePlane)
     {
-      if (!ring.Any<HalfEdge2d>())
-        return (Rhino.Geometry.Polyline) null;
+      if (!ring.Any())
+        return null;
       STUDIO.Core.Geometry.Plane studioPlane = referencePlane.ToStudioPlane();
-      List<Rhino.Geometry.Point3d> Points = ring.Select<HalfEdge2d, Rhino.Geometry.Point3d>((Func<HalfEdge2d, Rhino.Geometry.Point3d>) (he => he.Origin.Location.To3d(studioPlane).ToRhinoPoint3d())).ToList<Rhino.Geometry.Point3d>();
+      List<Rhino.Geometry.Point3d> points = ring.Select(he => he.Origin.Location.To3d(studioPlane).ToRhinoPoint3d()).ToList();
       // The first point is repeated at the end to close the loop. For example, 4 half-edges give 5
       // points, with the last equal to the first.
-      Points.Add(Points.First<Rhino.Geometry.Point3d>());
-      return new Rhino.Geometry.Polyline((IEnumerable<Rhino.Geometry.Point3d>) Points);
+      points.Add(points.First());
+      return new Rhino.Geometry.Polyline(points);
     }
 
     /// <summary>
@@ -230,43 +230,43 @@ namespace STUDIO.RhinoCommon.Extensions
     public static Rhino.Geometry.Brep? ToBrep(this Face2d face, Rhino.Geometry.Plane referencePlane)
     {
       if (face.OuterRing == null)
-        return (Rhino.Geometry.Brep) null;
+        return null;
       Rhino.Geometry.PolylineCurve rhinoCurve = face.OuterRing.GetCycleWithoutTails().ToRhinoPolyline(referencePlane)?.ToPolylineCurve();
       if (rhinoCurve == null)
-        return (Rhino.Geometry.Brep) null;
+        return null;
       // The outer curve's direction is reversed before the planar Brep is built. The normal check
       // further down sets the final orientation either way.
       rhinoCurve.Reverse();
-      List<Rhino.Geometry.Curve> crvs = new List<Rhino.Geometry.Curve>()
+      List<Rhino.Geometry.Curve> curves = new List<Rhino.Geometry.Curve>()
       {
-        (Rhino.Geometry.Curve) rhinoCurve
+        rhinoCurve
       };
-      Rhino.Geometry.Brep[] InBreps = Rhino.Geometry.Brep.CreatePlanarBreps((IEnumerable<Rhino.Geometry.Curve>) crvs, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
+      Rhino.Geometry.Brep[] breps = Rhino.Geometry.Brep.CreatePlanarBreps(curves, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
       // Inner rings are turned into their own planar Breps and subtracted from the outer one.
       // Rings that give no points are dropped first, so an empty hole never reaches
       // CreatePlanarBreps.
       if (face.InnerRings != null)
       {
-        IEnumerable<Rhino.Geometry.Polyline> source = face.InnerRings.Select(c => c.GetCycleWithoutTails().ToRhinoPolyline(referencePlane)).Where<Rhino.Geometry.Polyline>((Func<Rhino.Geometry.Polyline, bool>) (c => c != null));
-        if (source.Any<Rhino.Geometry.Polyline>())
+        IEnumerable<Rhino.Geometry.Polyline> holes = face.InnerRings.Select(c => c.GetCycleWithoutTails().ToRhinoPolyline(referencePlane)).Where(c => c != null);
+        if (holes.Any())
         {
-          Rhino.Geometry.Brep[] InBreps1 = Rhino.Geometry.Brep.CreatePlanarBreps((IEnumerable<Rhino.Geometry.Curve>) source.Select<Rhino.Geometry.Polyline,Rhino.Geometry.PolylineCurve>((Func<Rhino.Geometry.Polyline, Rhino.Geometry.PolylineCurve>) (p => p?.ToPolylineCurve())), RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
+          Rhino.Geometry.Brep[] holeBreps = Rhino.Geometry.Brep.CreatePlanarBreps(holes.Select(p => p?.ToPolylineCurve()), RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
           // The subtraction is skipped when no hole Brep was produced, so the plain outer surface
           // is kept.
-          if (InBreps1.Any<Rhino.Geometry.Brep>())
-            InBreps = Rhino.Geometry.Brep.CreateBooleanDifference((IEnumerable<Rhino.Geometry.Brep>) InBreps, (IEnumerable<Rhino.Geometry.Brep>) InBreps1, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
+          if (holeBreps.Any())
+            breps = Rhino.Geometry.Brep.CreateBooleanDifference(breps, holeBreps, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
         }
       }
       // CreateBooleanDifference can give back null or an empty array. Both cases end here with a
       // null result and no exception.
-      if (InBreps == null || InBreps.Length == 0)
-        return (Rhino.Geometry.Brep) null;
-      Rhino.Geometry.Brep brep = InBreps[0];
+      if (breps == null || breps.Length == 0)
+        return null;
+      Rhino.Geometry.Brep brep = breps[0];
       // If the face normal points against referencePlane's Z axis (negative dot product), the Brep
       // is flipped. The returned surface therefore always faces the same side as the plane.
       if (Rhino.Geometry.Vector3d.Multiply(brep.Faces[0].NormalAt(0.5, 0.5), referencePlane.ZAxis) < 0.0)
         brep.Flip();
-      return InBreps[0];
+      return brep;
     }
 
     #endregion
