@@ -28,16 +28,15 @@ namespace STUDIO.RhinoCommon.Drawings
         {
             RhinoDoc doc = RhinoDoc.ActiveDoc;
             Box currentBox = new Box(_extents.Plane, _extents.ToPolyline());
-            // "Height" here measures along local X and "width" along local Y.
-            double currentHeight = currentBox.X.T1 - currentBox.X.T0;
-            double currentWidth = currentBox.Y.T1 - currentBox.Y.T0;
+            double extentsLengthX = currentBox.X.T1 - currentBox.X.T0;
+            double extentsLengthY = currentBox.Y.T1 - currentBox.Y.T0;
 
             //Resizes the detail to fit the extents
             DetailView view = _detail.DetailGeometry;
             Box viewGeometryBounds = new Box(view.GetBoundingBox(true));
 
-            double currentGeometryHeight = viewGeometryBounds.X.T1 - viewGeometryBounds.X.T0;
-            double currentGeometryWidth = viewGeometryBounds.Y.T1 - viewGeometryBounds.Y.T0;
+            double geometryLengthX = viewGeometryBounds.X.T1 - viewGeometryBounds.X.T0;
+            double geometryLengthY = viewGeometryBounds.Y.T1 - viewGeometryBounds.Y.T0;
 
             RhinoViewport viewport = _detail.Viewport;
             viewport.ChangeToParallelProjection(true);
@@ -47,17 +46,17 @@ namespace STUDIO.RhinoCommon.Drawings
 
             // The axis with the larger geometry-to-extents ratio is compared, but the scale is set
             // from the other axis.
-            if ((currentGeometryHeight / currentHeight) > (currentGeometryWidth / currentWidth))
+            if ((geometryLengthX / extentsLengthX) > (geometryLengthY / extentsLengthY))
             {
                 // SetScale relates a model length to a page length, so the ratio follows from
                 // these two values in their unit systems.
-                _detail.DetailGeometry.SetScale(currentWidth, doc.ModelUnitSystem, currentGeometryWidth,
+                _detail.DetailGeometry.SetScale(extentsLengthY, doc.ModelUnitSystem, geometryLengthY,
                     doc.PageUnitSystem);
 
             }
             else
             {
-                _detail.DetailGeometry.SetScale(currentHeight, doc.ModelUnitSystem, currentGeometryHeight,
+                _detail.DetailGeometry.SetScale(extentsLengthX, doc.ModelUnitSystem, geometryLengthX,
                     doc.PageUnitSystem);
             }
 

@@ -29,17 +29,17 @@ namespace STUDIO.RhinoCommon.Drawings
         public static List<Curve> GetSilhouette(Brep brep, Plane plane)
         {
 
-            var t = RhinoDoc.ActiveDoc.ModelAbsoluteTolerance;
-            var a = RhinoDoc.ActiveDoc.ModelAngleToleranceRadians;
+            var tolerance = RhinoDoc.ActiveDoc.ModelAbsoluteTolerance;
+            var angleTolerance = RhinoDoc.ActiveDoc.ModelAngleToleranceRadians;
             // Reversing the normal makes the silhouette view the brep from the positive side of
             // the plane.
-            var curves = Silhouette.Compute(brep, SilhouetteType.Boundary, plane.Normal * -1, t, a).Select(s => s.Curve);
+            var curves = Silhouette.Compute(brep, SilhouetteType.Boundary, plane.Normal * -1, tolerance, angleTolerance).Select(s => s.Curve);
             var result = new List<Curve>();
-            var t2 = Transform.PlanarProjection(plane);
+            var projection = Transform.PlanarProjection(plane);
             // Joined curves are flattened onto the plane, so the output is 2D in that plane.
-            foreach (var c in Curve.JoinCurves(curves, t))
+            foreach (var c in Curve.JoinCurves(curves, tolerance))
             {
-                c.Transform(t2);
+                c.Transform(projection);
                 result.Add(c);
             }
             return result;
@@ -48,13 +48,13 @@ namespace STUDIO.RhinoCommon.Drawings
         public static DisplayPen MakePen(RhinoDrawingAttributes a, DisplayPipeline pipe)
         {
             var doc = RhinoDoc.ActiveDoc;
-            System.Drawing.Color _newColor = a.StrokeColor ?? System.Drawing.Color.Black;
-            Linetype _linetype = a.GetLineType();
+            System.Drawing.Color color = a.StrokeColor ?? System.Drawing.Color.Black;
+            Linetype linetype = a.GetLineType();
             var scale = doc.Linetypes.LinetypeScale;
             // Without a linetype the pen is a plain solid pen in the stroke colour.
-            var pen = _linetype == null ?
-                new DisplayPen { Color = _newColor } :
-                DisplayPen.FromLinetype(_linetype, _newColor, scale);
+            var pen = linetype == null ?
+                new DisplayPen { Color = color } :
+                DisplayPen.FromLinetype(linetype, color, scale);
 
             // Plot weight in mm becomes screen pixels: 0.5 mm at 96 dpi scale 1 gives 0.5*96/25.4
             // ≈ 1.89 px. Thickness is never below 1 px, so a missing weight still draws.

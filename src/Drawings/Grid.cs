@@ -159,7 +159,7 @@ namespace STUDIO.RhinoCommon.Drawings
             {
                 var rectangles = new List<Rectangle3d>();
                 var rowHeight = GetRowHeight(i);
-                var rowWidth = GetdRowWidth(i);
+                var rowWidth = GetRowWidth(i);
 
                 //Parse Vertical Shift
                 double yShift = Enumerable.Range(0, i).Select(a => GetRowHeight(a) + ColumnPadding).Sum() + (rowHeight + ColumnPadding) / 2;
@@ -251,7 +251,7 @@ namespace STUDIO.RhinoCommon.Drawings
                 return MeasuringRectangles[rowIndex].Select(r => r.Height).Max();
         }
 
-        private double GetdRowWidth(int rowIndex)
+        private double GetRowWidth(int rowIndex)
         {
             return Enumerable.Range(0, ColumnCount).Select(a => GetColumnWidth(rowIndex, a) + RowPadding).Sum();
         }

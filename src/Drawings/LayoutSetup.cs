@@ -23,7 +23,7 @@ namespace STUDIO.RhinoCommon.Drawings
         private List<DetailSetup> _detailSetups = new List<DetailSetup>();
         RhinoPageView _layout;
 
-        #region Consturction
+        #region Construction
 
         public LayoutSetup(string layoutTemplateName)
         {
@@ -83,10 +83,10 @@ namespace STUDIO.RhinoCommon.Drawings
             RhinoView pView = doc.Views.ActiveView;
 
             // Update detail scales
-            foreach (DetailSetup setups in _detailSetups)
+            foreach (DetailSetup setup in _detailSetups)
             {
-                setups.UpdateDetailViewObject(_layout);
-                setups.GenerateDetail();
+                setup.UpdateDetailViewObject(_layout);
+                setup.GenerateDetail();
             }
 
             // Set top level user strings
@@ -104,12 +104,12 @@ namespace STUDIO.RhinoCommon.Drawings
             doc.Views.ActiveView = _layout;
             doc.Views.RedrawEnabled = true;
 
-            ViewCaptureSettings CRT = new ViewCaptureSettings(_layout, (double)this.DPI)
+            ViewCaptureSettings captureSettings = new ViewCaptureSettings(_layout, this.DPI)
             {
                 RasterMode = this.RasterMode,
                
             };
-            pdf.AddPage(CRT);
+            pdf.AddPage(captureSettings);
 
             // Clean up the user strings
             foreach (var pair in previousStrings)

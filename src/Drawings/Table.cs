@@ -166,9 +166,9 @@ public class Table : DrawingBase
             {
                 // The style and text height are copied over explicitly so the duplicate keeps the
                 // cell's look before it is transformed.
-                TextEntity dupe = (TextEntity)((TextEntity)geo).Duplicate();
-                dupe.ParentDimensionStyle = ((TextEntity)geo).ParentDimensionStyle;
-                dupe.TextHeight = ((TextEntity)geo).TextHeight;
+                TextEntity dupe = (TextEntity)t.Duplicate();
+                dupe.ParentDimensionStyle = t.ParentDimensionStyle;
+                dupe.TextHeight = t.TextHeight;
                 dupe.Transform(orientTransform);
                 orientedGeos.Add(dupe);
             }

@@ -24,11 +24,11 @@ namespace STUDIO.RhinoCommon.RhinoGeometryExtensions
             Plane working = plane.Clone();
 
             Point3d alignPoint = working.Origin + direction;
-            working.ClosestParameter(alignPoint, out double worldX, out double worldY);
+            working.ClosestParameter(alignPoint, out double localX, out double localY);
             // Atan2(x,y) measures from the Y axis, so subtracting it from π/2 gives the angle from
             // X. For example, direction along local Y, that is (0,1), gives a rotation of π/2.
-            double num = -Math.Atan2(worldX, worldY) + .5 * Math.PI;
-            working.Rotate(num, working.ZAxis, working.Origin);
+            double angle = -Math.Atan2(localX, localY) + .5 * Math.PI;
+            working.Rotate(angle, working.ZAxis, working.Origin);
             return working;
         }
 

@@ -33,30 +33,30 @@ namespace STUDIO.RhinoCommon.Styles
             get
             {
                 var name = "STUDIO::MemberLabel";
-                var idx = DocDimStyles.FindName(name);
-                if (idx == null)
+                var dimStyle = DocDimStyles.FindName(name);
+                if (dimStyle == null)
                 {
-                    idx = new DimensionStyle();
-                    idx.Name = name;
-                    idx.TextHeight = 0.125;
-                    idx.TextVerticalAlignment = TextVerticalAlignment.Bottom;
-                    idx.TextHorizontalAlignment = TextHorizontalAlignment.Left;
+                    dimStyle = new DimensionStyle();
+                    dimStyle.Name = name;
+                    dimStyle.TextHeight = 0.125;
+                    dimStyle.TextVerticalAlignment = TextVerticalAlignment.Bottom;
+                    dimStyle.TextHorizontalAlignment = TextHorizontalAlignment.Left;
 
-                    idx.DrawTextMask = true;
-                    idx.MaskColorSource = DimensionStyle.MaskType.BackgroundColor;
-                    idx.MaskFrameType = DimensionStyle.MaskFrame.RectFrame;
-                    idx.MaskOffset = 0.01;
+                    dimStyle.DrawTextMask = true;
+                    dimStyle.MaskColorSource = DimensionStyle.MaskType.BackgroundColor;
+                    dimStyle.MaskFrameType = DimensionStyle.MaskFrame.RectFrame;
+                    dimStyle.MaskOffset = 0.01;
 
                     // With this scale, the 0.125 text height works out to 0.125 * 24 = 3 units
                     // where the dimension scale is applied.
-                    idx.DimensionScale = 24;
+                    dimStyle.DimensionScale = 24;
 
-                    DocDimStyles.Add(idx, false);
+                    DocDimStyles.Add(dimStyle, false);
                     // Look the style up again after adding it, so the caller gets the document's
                     // copy rather than the unattached instance built above.
-                    idx = DocDimStyles.FindName(name);
+                    dimStyle = DocDimStyles.FindName(name);
                 }
-                return idx;
+                return dimStyle;
             }
         }
         public static DimensionStyle Text_Small_Center
@@ -64,20 +64,20 @@ namespace STUDIO.RhinoCommon.Styles
             get
             {
                 var name = "STUDIO::Text::Small::Center";
-                var idx = DocDimStyles.FindName(name);
-                if (idx == null)
+                var dimStyle = DocDimStyles.FindName(name);
+                if (dimStyle == null)
                 {
-                    idx = new DimensionStyle();
-                    idx.Name = name;
-                    idx.TextHeight = 0.0625;
-                    idx.TextVerticalAlignment = TextVerticalAlignment.Middle;
-                    idx.TextHorizontalAlignment = TextHorizontalAlignment.Center;
-                    idx.DimensionScale = 1.000;
+                    dimStyle = new DimensionStyle();
+                    dimStyle.Name = name;
+                    dimStyle.TextHeight = 0.0625;
+                    dimStyle.TextVerticalAlignment = TextVerticalAlignment.Middle;
+                    dimStyle.TextHorizontalAlignment = TextHorizontalAlignment.Center;
+                    dimStyle.DimensionScale = 1.000;
 
-                    DocDimStyles.Add(idx, false);
-                    idx = DocDimStyles.FindName(name);
+                    DocDimStyles.Add(dimStyle, false);
+                    dimStyle = DocDimStyles.FindName(name);
                 }
-                return idx;
+                return dimStyle;
             }
         }
         public static DimensionStyle Text_SmallMedium_Center
@@ -85,20 +85,20 @@ namespace STUDIO.RhinoCommon.Styles
             get
             {
                 var name = "STUDIO::Text::SmallMedium::Center";
-                var idx = DocDimStyles.FindName(name);
-                if (idx == null)
+                var dimStyle = DocDimStyles.FindName(name);
+                if (dimStyle == null)
                 {
-                    idx = new DimensionStyle();
-                    idx.Name = name;
-                    idx.TextHeight = 0.08;
-                    idx.TextVerticalAlignment = TextVerticalAlignment.Middle;
-                    idx.TextHorizontalAlignment = TextHorizontalAlignment.Center;
-                    idx.DimensionScale = 1.000;
+                    dimStyle = new DimensionStyle();
+                    dimStyle.Name = name;
+                    dimStyle.TextHeight = 0.08;
+                    dimStyle.TextVerticalAlignment = TextVerticalAlignment.Middle;
+                    dimStyle.TextHorizontalAlignment = TextHorizontalAlignment.Center;
+                    dimStyle.DimensionScale = 1.000;
 
-                    DocDimStyles.Add(idx, false);
-                    idx = DocDimStyles.FindName(name);
+                    DocDimStyles.Add(dimStyle, false);
+                    dimStyle = DocDimStyles.FindName(name);
                 }
-                return idx;
+                return dimStyle;
             }
         }
         public static DimensionStyle ScaleDimStyle(DimensionStyle style, double scaleFactor)
@@ -107,18 +107,18 @@ namespace STUDIO.RhinoCommon.Styles
             // calls reuse it. For example, MemberLabel with factor 2 becomes
             // "STUDIO::MemberLabel::SCALE_2". The name uses the current culture's number format.
             var name = style.Name + "::SCALE_" + scaleFactor.ToString();
-            var idx = DocDimStyles.FindName(name);
-            if (idx == null)
+            var dimStyle = DocDimStyles.FindName(name);
+            if (dimStyle == null)
             {
-                idx = style.Duplicate();
-                idx.Name = name;
+                dimStyle = style.Duplicate();
+                dimStyle.Name = name;
                 // Only the text height is scaled; every other setting is copied unchanged. For
                 // example, 0.125 * 2 = 0.25.
-                idx.TextHeight = (style.TextHeight * scaleFactor);
-                DocDimStyles.Add(idx, false);
-                idx = DocDimStyles.FindName(name);
+                dimStyle.TextHeight = (style.TextHeight * scaleFactor);
+                DocDimStyles.Add(dimStyle, false);
+                dimStyle = DocDimStyles.FindName(name);
             }
-            return idx;
+            return dimStyle;
         }
     }
 
@@ -214,28 +214,28 @@ namespace STUDIO.RhinoCommon.Styles
             get
             {
                 var name = "STUDIO::Dash_1_1_";
-                var idx = DocLinetypes.FindName(name);
-                if (idx.Index == -1)
+                var linetype = DocLinetypes.FindName(name);
+                if (linetype.Index == -1)
                 {
 
-                    idx = new Linetype();
-                    idx.Default();
-                    idx.Name = name;
-                    idx.Index = DocLinetypes.Count - 1;
-                    DocLinetypes.Add(idx);
-                    idx = DocLinetypes.FindName(name);
+                    linetype = new Linetype();
+                    linetype.Default();
+                    linetype.Name = name;
+                    linetype.Index = DocLinetypes.Count - 1;
+                    DocLinetypes.Add(linetype);
+                    linetype = DocLinetypes.FindName(name);
 
                     // Segments are changed on the table's copy and then saved with CommitChanges.
                     // Edits to the object built above would not reach the document.
-                    idx.AppendSegment(1, true);
-                    idx.AppendSegment(1, false);
+                    linetype.AppendSegment(1, true);
+                    linetype.AppendSegment(1, false);
                     // Removes the segment the linetype had before the two appended ones, leaving a
                     // pattern of one unit drawn and one unit blank.
-                    idx.RemoveSegment(0);
+                    linetype.RemoveSegment(0);
 
-                    idx.CommitChanges();
+                    linetype.CommitChanges();
                 }
-                return idx;
+                return linetype;
             }
         }
     }

@@ -16,8 +16,8 @@ public class LinearDimension2dWriter : RhinoElementWriter<LinearDimension2d>
     public override IRhinoDrawingElement Convert(LinearDimension2d geometry, RhinoDrawingAttributes attributes)
     {
         // The direction is normalised so the frame axis has unit length.
-        var p = geometry.Direction.Normalized();
-        var frame = new Frame2d(geometry.DimLinePoint, p);
+        var direction = geometry.Direction.Normalized();
+        var frame = new Frame2d(geometry.DimLinePoint, direction);
         var plane = frame.ToPlane3d(STUDIO.Core.Geometry.Plane.XY).ToRhinoPlane();
         var worldToFrame = Transform2d.CreateWorldToFrame(frame);
 
